@@ -159,7 +159,7 @@ public static class Host
                 InputField f => " field \"" + f.text + "\"",
                 Toggle t => t.isOn ? " on" : " off",
                 Slider s => " slider " + s.value.ToString(CultureInfo.InvariantCulture),
-                Image i => " image " + i.color,
+                Image i => " image " + i.color + " size " + ((RectTransform)at).sizeDelta + " turned " + (2 * Mathf.Atan2(at.rotation.z, at.rotation.w) * Mathf.Rad2Deg).ToString("F1", CultureInfo.InvariantCulture),
                 LineRenderer l => " line " + l.material.color + Enumerable.Range(0, l.positionCount).Aggregate("", (s, i) => s + " " + l.GetPosition(i)),
                 MeshRenderer r => " mesh " + r.material.color + (r.material.keywords.Contains("_EMISSION") && r.material.colors.TryGetValue("_EmissionColor", out var e) ? " emission " + e : ""),
                 Camera => " camera looking " + at.forward,

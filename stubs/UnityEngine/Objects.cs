@@ -186,9 +186,12 @@ namespace UnityEngine
         {
             Vector3 worldPosition = position, worldScale = lossyScale;
             Quaternion worldRotation = rotation;
-            parentTransform?.children.Remove(this);
-            parentTransform = newParent;
-            newParent?.children.Add(this);
+            if (newParent != parentTransform)
+            {
+                parentTransform?.children.Remove(this);
+                parentTransform = newParent;
+                newParent?.children.Add(this);
+            }
             if (worldPositionStays)
             {
                 position = worldPosition;
