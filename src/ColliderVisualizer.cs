@@ -44,9 +44,9 @@ public class ColliderVisualizer : MonoBehaviour
 
         // 콜라이더의 방향에 따라 오브젝트의 회전값 변경
         if (capsuleCollider.direction == 0)
-            primitive.transform.rotation = Quaternion.Euler(90, 0, 0);
-        if (capsuleCollider.direction == 2)
             primitive.transform.rotation = Quaternion.Euler(0, 0, 90);
+        if (capsuleCollider.direction == 2)
+            primitive.transform.rotation = Quaternion.Euler(90, 0, 0);
 
 
         // 로컬 크기를 캡슐 타입 콜라이더의 크기로 변경
