@@ -6,12 +6,17 @@ using Xunit;
 // jobs 1 and 2: log in, load the models
 public class LoginTests
 {
+    static void LogIn(string password)
+    {
+        inputI.urls = "";
+        Play.Run("Scenes/LoginScene", "type NameField demo", "type PassField " + password, "click Login", "wait 5");
+    }
+
     [Fact]
     public void LoggingInKeepsTheUrlListAndLoadsTheSampleScene()
     {
         using var server = Play.Server();
-        inputI.urls = "";
-        Play.Run("Scenes/LoginScene", "type NameField demo", "type PassField demo", "click Login", "wait 3");
+        LogIn("demo");
         Assert.Equal("http://127.0.0.1:8000/media/user_1/1_demo_model.obj\nhttp://127.0.0.1:8000/media/user_1/3_demo_model.obj\n", inputI.getA());
         Assert.NotNull(Play.Find("ObjGen"));
         Assert.Null(Play.Find("Login"));
@@ -22,8 +27,7 @@ public class LoginTests
     public void AWrongPasswordStillLoadsTheAtlasWithNoUserModels()
     {
         using var server = Play.Server();
-        inputI.urls = "";
-        Play.Run("Scenes/LoginScene", "type NameField demo", "type PassField wrong", "click Login", "wait 3");
+        LogIn("wrong");
         Assert.Equal("", inputI.getA());
         AssertAtlasWithoutModels();
     }
@@ -31,8 +35,7 @@ public class LoginTests
     [Fact]
     public void WithNoServerLoggingInStillLoadsTheAtlas()
     {
-        inputI.urls = "";
-        Play.Run("Scenes/LoginScene", "type NameField demo", "type PassField demo", "click Login", "wait 3");
+        LogIn("demo");
         AssertAtlasWithoutModels();
     }
 
@@ -49,8 +52,7 @@ public class LoginTests
     public void TheUserModelsHangGreenInsideTheirWhiteRegions()
     {
         using var server = Play.Server();
-        inputI.urls = "";
-        Play.Run("Scenes/LoginScene", "type NameField demo", "type PassField demo", "click Login", "wait 5");
+        LogIn("demo");
         Assert.Equal("2/2", Play.Get<Text>("Progress").text);
         var regions = Play.Find("AtlasBRAIN").transform;
         Assert.Equal(new[] { "1_Precentral_L", "2_Precentral_R", "3_Frontal_Sup_2_L", "4_Frontal_Sup_2_R" }, Enumerable.Range(0, 4).Select(i => regions.GetChild(i).name));

@@ -161,7 +161,7 @@ public static class Host
                 Slider s => " slider " + s.value.ToString(CultureInfo.InvariantCulture),
                 Image i => " image " + i.color + " size " + ((RectTransform)at).sizeDelta + " turned " + (2 * Mathf.Atan2(at.rotation.z, at.rotation.w) * Mathf.Rad2Deg).ToString("F1", CultureInfo.InvariantCulture),
                 LineRenderer l => " line " + l.material.color + Enumerable.Range(0, l.positionCount).Aggregate("", (s, i) => s + " " + l.GetPosition(i)),
-                MeshRenderer r => " mesh " + r.material.color + (r.material.keywords.Contains("_EMISSION") && r.material.colors.TryGetValue("_EmissionColor", out var e) ? " emission " + e : ""),
+                MeshRenderer r => " mesh " + r.material.color + " size " + r.bounds.size + (r.material.keywords.Contains("_EMISSION") && r.material.colors.TryGetValue("_EmissionColor", out var e) ? " emission " + e : ""),
                 Camera => " camera looking " + at.forward,
                 _ => "",
             });
