@@ -15,17 +15,9 @@ namespace TriLibCore
         public string Filename;
     }
 
-    public interface IContextualizedError
-    {
-        Exception GetInnerException();
-    }
+    public interface IContextualizedError { }
 
-    class ContextualizedError : IContextualizedError
-    {
-        readonly Exception inner;
-        public ContextualizedError(Exception inner) { this.inner = inner; }
-        public Exception GetInnerException() => inner;
-    }
+    class ContextualizedError : IContextualizedError { }
 
     public static class AssetLoader
     {
@@ -49,7 +41,7 @@ namespace TriLibCore
             yield return request.SendWebRequest();
             if (request.result != UnityWebRequest.Result.Success)
             {
-                onError?.Invoke(new ContextualizedError(new Exception(request.error)));
+                onError?.Invoke(new ContextualizedError());
                 yield break;
             }
             var path = new Uri(request.url).AbsolutePath;

@@ -143,7 +143,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Q, W }
+    public enum KeyCode { Escape, Q, W }
 
     public static class Input
     {

@@ -19,7 +19,6 @@ namespace UnityEngine.Networking
         public string url;
         public Result result = Result.InProgress;
         public string error;
-        public long responseCode;
         public DownloadHandler downloadHandler = new DownloadHandler();
 
         public bool isNetworkError => result == Result.ConnectionError;
@@ -31,10 +30,9 @@ namespace UnityEngine.Networking
             try
             {
                 using var response = client.Send(new HttpRequestMessage(HttpMethod.Get, url));
-                responseCode = (long)response.StatusCode;
                 downloadHandler.text = new StreamReader(response.Content.ReadAsStream()).ReadToEnd();
                 result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
-                error = response.IsSuccessStatusCode ? null : $"HTTP/1.1 {responseCode} {response.ReasonPhrase}";
+                error = response.IsSuccessStatusCode ? null : $"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}";
             }
             catch (Exception e) when (e is HttpRequestException || e is System.Threading.Tasks.TaskCanceledException)
             {
