@@ -53,7 +53,6 @@ namespace UnityEngine
             foreach (var component in source.components.Skip(1))
             {
                 var clone = component.Clone();
-                clone.gameObject = copy;
                 copy.Attach(clone);
                 map[component] = clone;
             }
