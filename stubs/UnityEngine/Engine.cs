@@ -103,7 +103,7 @@ namespace UnityEngine
         internal static void Wake()
         {
             List<MonoBehaviour> waking;
-            while (!building && (waking = Live().Where(b => !b.awoken).ToList()).Count > 0)
+            while (!building && (waking = behaviours.Where(b => !b.awoken && b.enabled && b.gameObject.activeInHierarchy).ToList()).Count > 0)
             {
                 waking.ForEach(b => b.awoken = true);
                 waking.ForEach(b => Call(b, "Awake"));
@@ -179,14 +179,15 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        static readonly string[] kinds = { ".prefab", ".obj" };
         static string Folder(string path) => Path.Combine(Application.dataPath, "Resources", path);
 
-        public static Object Load(string path) => new[] { ".prefab", ".obj" }.Select(e => Folder(path) + e).Where(File.Exists).Select(Asset).FirstOrDefault();
+        public static Object Load(string path) => kinds.Select(e => Folder(path) + e).Where(File.Exists).Select(Asset).FirstOrDefault();
 
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var files = Directory.Exists(Folder(path)) ? Directory.GetFiles(Folder(path)) : new string[0];
-            return files.Where(f => f.EndsWith(".prefab") || f.EndsWith(".obj")).OrderBy(f => f, StringComparer.Ordinal).Select(Asset).Where(systemTypeInstance.IsInstanceOfType).ToArray();
+            return files.Where(f => kinds.Contains(Path.GetExtension(f))).OrderBy(f => f, StringComparer.Ordinal).Select(Asset).Where(systemTypeInstance.IsInstanceOfType).ToArray();
         }
 
         static Object Asset(string file)

@@ -37,23 +37,19 @@ namespace UnityEngine
     {
         public Vector3[] vertices = new Vector3[0];
 
-        public Bounds bounds
+        public Bounds bounds => Around(vertices);
+
+        static Bounds Around(IEnumerable<Vector3> points)
         {
-            get
-            {
-                var min = vertices.Aggregate(Vector3.Min);
-                var max = vertices.Aggregate(Vector3.Max);
-                return new Bounds((min + max) / 2, max - min);
-            }
+            var min = points.Aggregate(Vector3.Min);
+            var max = points.Aggregate(Vector3.Max);
+            return new Bounds((min + max) / 2, max - min);
         }
 
         // the world box round a box of the object's own space
         internal static Bounds WorldBox(Transform transform, Vector3 center, Vector3 size)
         {
-            var corners = Enumerable.Range(0, 8).Select(i => transform.TransformPoint(center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2) - 0.5f)))).ToList();
-            var min = corners.Aggregate(Vector3.Min);
-            var max = corners.Aggregate(Vector3.Max);
-            return new Bounds((min + max) / 2, max - min);
+            return Around(Enumerable.Range(0, 8).Select(i => transform.TransformPoint(center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2) - 0.5f)))).ToList());
         }
     }
 
