@@ -44,9 +44,9 @@ public class ColliderVisualizer : MonoBehaviour
 
         // 콜라이더의 방향에 따라 오브젝트의 회전값 변경
         if (capsuleCollider.direction == 0)
-            primitive.transform.rotation = Quaternion.Euler(0, 0, 90);
+            primitive.transform.localRotation = Quaternion.Euler(0, 0, 90);
         if (capsuleCollider.direction == 2)
-            primitive.transform.rotation = Quaternion.Euler(90, 0, 0);
+            primitive.transform.localRotation = Quaternion.Euler(90, 0, 0);
 
 
         // 로컬 크기를 캡슐 타입 콜라이더의 크기로 변경
@@ -91,13 +91,15 @@ public class ColliderVisualizer : MonoBehaviour
                 primitive.transform.SetParent(collider.transform, false);
                 UpdatePrimitive(primitive, collider as BoxCollider);
             }
-            else
+            else if (collider is CapsuleCollider)
             {
                 // 캡슐 타입의 오브젝트 생성 및 초기화
                 primitive = CreatePrimitive(PrimitiveType.Capsule);
                 primitive.transform.SetParent(collider.transform, false);
                 UpdatePrimitive(primitive, collider as CapsuleCollider);
             }
+            else
+                continue;
 
             primitive.GetComponent<Renderer>().material.shader = Shader.Find("Sprites/Default");
             primitive.GetComponent<MeshRenderer>().material.color = new Color(0.3f, 0.8f, 0.3f, 0.3f);

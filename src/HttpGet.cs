@@ -21,7 +21,7 @@ public class HttpGet : MonoBehaviour
            
                
             
-             if (www.isNetworkError)
+             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error);
             }

@@ -70,6 +70,7 @@ public class TESTOBJGEN : MonoBehaviour
     }
     private void OnError(IContextualizedError contextualizedError)
     {
+        count_objects--;
 
     }
     private void OnLoad(AssetLoaderContext assetLoaderContext)
@@ -223,6 +224,7 @@ public class TESTOBJGEN : MonoBehaviour
             {
                 string LoadObjname = LoadObjs[i].name.Split('_')[0];
                 GameObject SelfObj= Objs.Find(n => (n.name.Split('_')[0] == LoadObjname));
+                if (SelfObj == null) { continue; }
                 LoadObjs[i].transform.parent = SelfObj.transform;
 
             }

@@ -91,7 +91,7 @@ using UnityEngine.UI;
             }
             if (zoom =="zmin")
             {
-                if (r > 0.001)
+                if (r - diffR > 0.001)
                 {
                     r = r - diffR;
                 }
@@ -204,6 +204,7 @@ using UnityEngine.UI;
             }
             loopcount++;
             pointviewer.ButtonOperation();
+            if (Input.GetMouseButtonDown(2)) { target = initarget; reftarget = initarget; }//BRAINPosに戻した時
             pointviewer.UpdatePosition();
 
             //見てるもの変更/変更時初期化

@@ -25,6 +25,7 @@ public class testtrilib : MonoBehaviour
     void OnError(IContextualizedError contextualizedError)
     {
         //失敗したとき
+        Debug.Log(contextualizedError);
     }
 
     void OnLoad(AssetLoaderContext assetLoaderContext)

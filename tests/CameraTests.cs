@@ -34,6 +34,8 @@ public class CameraTests
             Host.Command(command);
             AssertLooksAt(centre, distance);
         }
+        Enumerable.Repeat("key W", 5).ToList().ForEach(Host.Command);
+        AssertLooksAt(centre, 1);
         Host.Command("press 2 400 300");
         Play.Near(start, Camera().position);
         Assert.Empty(Engine.errors);
@@ -54,6 +56,10 @@ public class CameraTests
         Assert.Equal("3_Frontal_Sup_2_L", Play.Get<Text>("ThisTarget").text);
         Assert.Equal(Color.white, material.color);
         Assert.Equal(Color.yellow, Play.Get<MeshRenderer>(second).material.color);
+
+        new[] { "press 2 400 300", "click " + second, "wait 1" }.ToList().ForEach(Host.Command);
+        Assert.Equal("3_Frontal_Sup_2_L", Play.Get<Text>("ThisTarget").text);
+        AssertLooksAt(Viewer.GetCenterPosition(Play.Find(second).transform), 5);
         Assert.Empty(Engine.errors);
     }
 

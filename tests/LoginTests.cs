@@ -74,5 +74,11 @@ public class LoginTests
             Play.Near(Viewer.GetCenterPosition(regions.GetChild(region).GetChild(0)), Viewer.GetCenterPosition(loaded));
         }
         Assert.Empty(Engine.errors);
+
+        inputI.urls = "http://127.0.0.1:8000/media/user_1/1_demo_model.obj\nhttp://127.0.0.1:8000/media/user_1/gone.obj\n";
+        Play.Run("Scenes/SampleScene", "wait 5");
+        Assert.True(Play.Get<TESTOBJGEN>("ObjGen").startkey);
+        Assert.Equal("1_demo_model.obj", Play.Find("AtlasBRAIN").transform.GetChild(0).GetChild(1).name);
+        Assert.Empty(Engine.errors);
     }
 }

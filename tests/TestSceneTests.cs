@@ -36,6 +36,15 @@ public class TestSceneTests
         disabled.AddComponent<BoxCollider>().enabled = false;
         disabled.AddComponent<ColliderVisualizer>();
         Assert.Equal(0, disabled.transform.childCount);
+
+        var turned = GameObject.CreatePrimitive(PrimitiveType.Capsule);
+        turned.transform.rotation = Quaternion.Euler(0, 90, 0);
+        turned.GetComponent<CapsuleCollider>().direction = 0;
+        turned.AddComponent<MeshCollider>();
+        turned.AddComponent<ColliderVisualizer>();
+        Assert.Equal(1, turned.transform.childCount);
+        Play.Near(new Vector3(1, 1, 2), turned.transform.GetChild(0).GetComponent<Renderer>().bounds.size);
+        Assert.Empty(Engine.errors);
     }
 
     [Fact]

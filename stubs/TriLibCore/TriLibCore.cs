@@ -17,7 +17,11 @@ namespace TriLibCore
 
     public interface IContextualizedError { }
 
-    class ContextualizedError : IContextualizedError { }
+    class ContextualizedError : IContextualizedError
+    {
+        public string error;
+        public override string ToString() => error;
+    }
 
     public static class AssetLoader
     {
@@ -41,7 +45,7 @@ namespace TriLibCore
             yield return request.SendWebRequest();
             if (request.result != UnityWebRequest.Result.Success)
             {
-                onError?.Invoke(new ContextualizedError());
+                onError?.Invoke(new ContextualizedError { error = request.error });
                 yield break;
             }
             var path = new Uri(request.url).AbsolutePath;

@@ -22,6 +22,7 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler = new DownloadHandler();
 
         public bool isNetworkError => result == Result.ConnectionError;
+        public bool isHttpError => result == Result.ProtocolError;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 

@@ -144,6 +144,13 @@ namespace UnityEngine
         }
     }
 
+    // shaped by the object's mesh; its bounds are the mesh's box
+    public class MeshCollider : Collider
+    {
+        internal override Vector3 size3 => GetComponent<MeshFilter>().mesh.bounds.size;
+        internal override void Added() => center = GetComponent<MeshFilter>().mesh.bounds.center;
+    }
+
     public class Camera : Behaviour { }
 
     // an overlay canvas: the screen is 800 x 600 and the canvas's middle sits at its middle
