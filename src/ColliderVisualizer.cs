@@ -52,11 +52,11 @@ public class ColliderVisualizer : MonoBehaviour
         // 로컬 크기를 캡슐 타입 콜라이더의 크기로 변경
         var localScale = Vector3.one;
 
-        var diameter = capsuleCollider.radius;
+        var radius = capsuleCollider.radius;
 
-        var x = localScale.x * diameter * 2;
+        var x = localScale.x * radius * 2;
         var y = localScale.y * capsuleCollider.height * .5f;
-        var z = localScale.z * diameter * 2;
+        var z = localScale.z * radius * 2;
 
         primitive.transform.localScale = new Vector3(x, y, z);
     }

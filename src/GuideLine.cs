@@ -62,11 +62,11 @@ public class GenIm : MonoBehaviour , IPointerDownHandler
                     canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
                     canvasRect = canvas.GetComponent<RectTransform>();
                     GameObject Prefab = (GameObject)Resources.Load("GuideLine");
-                    GameObject newSphere = Instantiate(Prefab,new Vector3(5, 5, 0), Quaternion.identity);
-                    newSphere.GetComponent<Image>().color = color;
+                    GameObject newGuideLine = Instantiate(Prefab,new Vector3(5, 5, 0), Quaternion.identity);
+                    newGuideLine.GetComponent<Image>().color = color;
                     RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, button.transform.position, canvas.worldCamera, out ankerPos);
-                    newSphere.GetComponent<RectTransform>().anchoredPosition=new Vector2(ankerPos.x,ankerPos.y);
-                    newSphere.transform.SetParent(canvas.transform, false);
+                    newGuideLine.GetComponent<RectTransform>().anchoredPosition=new Vector2(ankerPos.x,ankerPos.y);
+                    newGuideLine.transform.SetParent(canvas.transform, false);
     }
 }
 
@@ -184,11 +184,11 @@ public class moveImage : MonoBehaviour
 
     void StateChange()
     {
-       int[] a = GameObject.Find("ToggleGen").GetComponent<ToggleGen>().Ons;
-       if(a[0]!=-1&&a[1]!=-1&&time==0)
+       int[] ons = GameObject.Find("ToggleGen").GetComponent<ToggleGen>().Ons;
+       if(ons[0]!=-1&&ons[1]!=-1&&time==0)
        {
-        ThisPlace[0]=a[0];
-        ThisPlace[1]=a[1];
+        ThisPlace[0]=ons[0];
+        ThisPlace[1]=ons[1];
         selectedTo = GameObject.FindGameObjectWithTag("SelectGraphs").GetComponent<ToggleGroup>().ActiveToggles().FirstOrDefault();
         this.state=OTHER;
         time++;
@@ -201,17 +201,17 @@ public class moveImage : MonoBehaviour
         RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, Input.mousePosition, canvas.worldCamera, out MousePos);
         endpos = MousePos;
         float dist = Vector2.Distance(Startpos,endpos);
-        float hoge = GetAngle(Startpos,endpos);
+        float angle = GetAngle(Startpos,endpos);
         rectTransform.sizeDelta = new Vector2(10,dist-1);
-        rectTransform.rotation = Quaternion.Euler(0,0,hoge-90);
+        rectTransform.rotation = Quaternion.Euler(0,0,angle-90);
     }
 
     void FollowOther(int dist=0,int num =1)
     {
-        Button trans =GameObject.Find("ToggleGen").GetComponent<ToggleGen>().toggles[ThisPlace[0],1].transform.Find("anker").GetComponent<Button>();
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, trans.transform.position, canvas.worldCamera, out Startpos);
-        Button trans2 = GameObject.Find("ToggleGen").GetComponent<ToggleGen>().toggles[ThisPlace[1],1].transform.Find("anker").GetComponent<Button>();
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, trans2.transform.position, canvas.worldCamera, out MousePos);
+        Button startAnker =GameObject.Find("ToggleGen").GetComponent<ToggleGen>().toggles[ThisPlace[0],1].transform.Find("anker").GetComponent<Button>();
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, startAnker.transform.position, canvas.worldCamera, out Startpos);
+        Button endAnker = GameObject.Find("ToggleGen").GetComponent<ToggleGen>().toggles[ThisPlace[1],1].transform.Find("anker").GetComponent<Button>();
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, endAnker.transform.position, canvas.worldCamera, out MousePos);
         endpos = MousePos;
         
         Vector2 diff = Startpos;
@@ -235,12 +235,12 @@ public class moveImage : MonoBehaviour
         endpos = pos2;
 
         float dists = Vector2.Distance(Startpos,endpos);
-        float hoge = GetAngle(Startpos,endpos);
+        float angle = GetAngle(Startpos,endpos);
         
         gameObject.GetComponent<RectTransform>().anchoredPosition =Startpos;
 
         rectTransform.sizeDelta = new Vector2(10,dists-1);
-        rectTransform.rotation = Quaternion.Euler(0,0,hoge-90);
+        rectTransform.rotation = Quaternion.Euler(0,0,angle-90);
 
     }
 
@@ -366,18 +366,18 @@ public class SelectGraph : MonoBehaviour,IPointerClickHandler
     {
         Debug.Log(GraphnameField.text??"");
         GameObject Prefab = (GameObject)Resources.Load("GraphsToggle");
-        GameObject newSphere = Instantiate(Prefab,new Vector3(5, 5, 0), Quaternion.identity);
+        GameObject newToggle = Instantiate(Prefab,new Vector3(5, 5, 0), Quaternion.identity);
 
-        newSphere.transform.SetParent(GameObject.FindGameObjectWithTag("SelectGraphs").transform, false);
+        newToggle.transform.SetParent(GameObject.FindGameObjectWithTag("SelectGraphs").transform, false);
         
 
-        newSphere.GetComponentInChildren<Text>().text=GraphnameField.text??"";
+        newToggle.GetComponentInChildren<Text>().text=GraphnameField.text??"";
 
-        newSphere.GetComponent<Toggle>().group = GameObject.FindGameObjectWithTag("SelectGraphs").transform.GetComponent<ToggleGroup>();
+        newToggle.GetComponent<Toggle>().group = GameObject.FindGameObjectWithTag("SelectGraphs").transform.GetComponent<ToggleGroup>();
 
-        newSphere.GetComponentInChildren<LineColor>().color = new Color(Random.value, Random.value, Random.value);
+        newToggle.GetComponentInChildren<LineColor>().color = new Color(Random.value, Random.value, Random.value);
 
-        GraphsGuideLines.Add(new GraphGuideLines(newSphere));
+        GraphsGuideLines.Add(new GraphGuideLines(newToggle));
 
     }
 }

@@ -9,11 +9,11 @@ public class HttpGet : MonoBehaviour
 
     IEnumerator Start()
     {
-        yield return GetProblem();
+        yield return GetText();
         Debug.Log("finished: " + textdata);
     }
 
-    public IEnumerator GetProblem()
+    public IEnumerator GetText()
     {
         using (UnityWebRequest www = UnityWebRequest.Get("http://127.0.0.1:8000/media/user_20/HarvardOxford-cortl-maxprob-thr25-1mm2.obj"))
         {

@@ -26,11 +26,10 @@ public class ImageController : MonoBehaviour
             }
             loopcount++;
            Toggle SelectedToggle = GameObject.FindGameObjectWithTag("SelectGraphs").GetComponent<ToggleGroup>().ActiveToggles().FirstOrDefault();
-           int[,,] a;
-           a =GameObject.Find("LineGen").GetComponent<LineGen>().graphLinesgroup.Find(n=>n.GetselectedTo == SelectedToggle)?.GetLinedistance ?? new int[0, 0, 0];
-           for(int i =0;i<a.GetLength(0);i++)
+           int[,,] linedistance =GameObject.Find("LineGen").GetComponent<LineGen>().graphLinesgroup.Find(n=>n.GetselectedTo == SelectedToggle)?.GetLinedistance ?? new int[0, 0, 0];
+           for(int i =0;i<linedistance.GetLength(0);i++)
            {
-               for(int j=0;j<a.GetLength(0);j++)
+               for(int j=0;j<linedistance.GetLength(0);j++)
                {
 
                }

@@ -118,28 +118,28 @@ public class LineGen : MonoBehaviour
             Vector3 startPos = GetCenterPosition(trans1);
             Vector3 endPos = GetCenterPosition(trans2);
             GetBoxCollideVertices(trans1.GetComponentInChildren<BoxCollider>());
-            Vector3[] a1 = GetBoxCollideVertices(trans2.GetComponentInChildren<BoxCollider>());
+            Vector3[] endVertices = GetBoxCollideVertices(trans2.GetComponentInChildren<BoxCollider>());
 
             Vector3 diff = startPos;
             Vector3 move,move2;
-            Vector3 sa=  a1[3];
-            Vector3 bb = a1[7];
-            float distaa = Vector3.Distance(sa,bb);
-            move = sa-diff;
-            move2= bb-diff;
+            Vector3 corner=  endVertices[3];
+            Vector3 oppositeCorner = endVertices[7];
+            float distaa = Vector3.Distance(corner,oppositeCorner);
+            move = corner-diff;
+            move2= oppositeCorner-diff;
             Vector3 move3 = Vector3.Cross(move,move2).normalized*0.1f;
 
-               float who;
+               float offset;
             if(distance%2==0)
             {
-                who=-distance/2;
+                offset=-distance/2;
             }
             else
             {
-                who=(distance+1)/2;
+                offset=(distance+1)/2;
             }
-            Vector3 pos = startPos + (move3*who);
-            Vector3 pos2 = endPos + (move3*who);
+            Vector3 pos = startPos + (move3*offset);
+            Vector3 pos2 = endPos + (move3*offset);
             LineRenderer line = Line.GetComponent<LineRenderer>();
             Vector3[] Array ={pos,pos2};
             line.SetPositions(Array);
@@ -149,15 +149,15 @@ public class LineGen : MonoBehaviour
         GameObject LineGenerator(Transform trans1,Transform trans2)
         {
             GameObject Prefab = (GameObject)Resources.Load("Line");
-            GameObject newSphere = Instantiate(Prefab,new Vector3(0,0,0),Quaternion.identity);
-            var line = newSphere.GetComponent<LineRenderer>();
+            GameObject newLine = Instantiate(Prefab,new Vector3(0,0,0),Quaternion.identity);
+            var line = newLine.GetComponent<LineRenderer>();
             line.material.color = color;
             
             
             Vector3[] Array ={GetCenterPosition(trans1),GetCenterPosition(trans2)};
             line.SetPositions(Array);
 
-            return newSphere;
+            return newLine;
         }
 
         public static Vector3 GetCenterPosition(Transform target)

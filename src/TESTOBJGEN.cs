@@ -19,13 +19,13 @@ public class TESTOBJGEN : MonoBehaviour
     IEnumerator Start()
     {
         yield return startD();
-        if (inputI.getA() == "") { startkey = true; }
+        if (inputI.getUrls() == "") { startkey = true; }
     }
 
 
     public IEnumerator startD()
     {
-        string URLS =inputI.getA();
+        string URLS =inputI.getUrls();
         Debug.Log(Application.dataPath);
         count_objects = URLS.Split('\n').Length - 1;
         ReadFiles();
@@ -42,10 +42,10 @@ public class TESTOBJGEN : MonoBehaviour
     void ReadFiles()
     {
         
-        foreach (GameObject gomeObject in Resources.LoadAll("BrainAtlas/AAL3v", typeof(GameObject)))
+        foreach (GameObject atlasObject in Resources.LoadAll("BrainAtlas/AAL3v", typeof(GameObject)))
         {
-            GameObject instantiatedObject=Instantiate(gomeObject, new Vector3(0, 0, 0), Quaternion.identity);
-            instantiatedObject.name = gomeObject.name;
+            GameObject instantiatedObject=Instantiate(atlasObject, new Vector3(0, 0, 0), Quaternion.identity);
+            instantiatedObject.name = atlasObject.name;
             AtlasObjs.Add(instantiatedObject);
 
         }
@@ -81,13 +81,13 @@ public class TESTOBJGEN : MonoBehaviour
         Objs.Add(root);
     }
     
-    int i =1;
+    int loadcount =1;
    
     private void OnMaterialsLoad(AssetLoaderContext assetLoaderContext)
     {
 
         assetLoaderContext.RootGameObject.SetActive(true);
-        text.text = i++ + "/" + count_objects;
+        text.text = loadcount++ + "/" + count_objects;
        
     }
     public Text text;

@@ -74,7 +74,7 @@ public class inputI : MonoBehaviour,IPointerClickHandler
     }
 
     //外部でファイルURLを参照するため
-    public static string getA()
+    public static string getUrls()
     {
         return urls;
     }

@@ -17,7 +17,7 @@ public class LoginTests
     {
         using var server = Play.Server();
         LogIn("demo");
-        Assert.Equal("http://127.0.0.1:8000/media/user_1/1_demo_model.obj\nhttp://127.0.0.1:8000/media/user_1/3_demo_model.obj\n", inputI.getA());
+        Assert.Equal("http://127.0.0.1:8000/media/user_1/1_demo_model.obj\nhttp://127.0.0.1:8000/media/user_1/3_demo_model.obj\n", inputI.getUrls());
         Assert.NotNull(Play.Find("ObjGen"));
         Assert.Null(Play.Find("Login"));
         Assert.Empty(Engine.errors);
@@ -28,7 +28,7 @@ public class LoginTests
     {
         using var server = Play.Server();
         LogIn("wrong");
-        Assert.Equal("", inputI.getA());
+        Assert.Equal("", inputI.getUrls());
         AssertAtlasWithoutModels();
     }
 
