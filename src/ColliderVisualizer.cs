@@ -50,13 +50,11 @@ public class ColliderVisualizer : MonoBehaviour
 
 
         // 로컬 크기를 캡슐 타입 콜라이더의 크기로 변경
-        var localScale = Vector3.one;
-
         var radius = capsuleCollider.radius;
 
-        var x = localScale.x * radius * 2;
-        var y = localScale.y * capsuleCollider.height * .5f;
-        var z = localScale.z * radius * 2;
+        var x = radius * 2;
+        var y = capsuleCollider.height * .5f;
+        var z = radius * 2;
 
         primitive.transform.localScale = new Vector3(x, y, z);
     }

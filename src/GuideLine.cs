@@ -214,8 +214,7 @@ public class moveImage : MonoBehaviour
         RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, endAnker.transform.position, canvas.worldCamera, out MousePos);
         endpos = MousePos;
         
-        Vector2 diff = Startpos;
-        Vector2 move = endpos-diff;
+        Vector2 move = endpos-Startpos;
         Vector2 move2 = new Vector2(-move.y,move.x);
         Vector3.Normalize(move2);
 

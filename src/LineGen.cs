@@ -100,7 +100,7 @@ public class LineGen : MonoBehaviour
                         }
                         else
                         {
-                            LinesUpdate(Lines[i,j],startTrans,endTrans,Linedistance[i,j,0],GetLinedistance[i,j,1]);
+                            LinesUpdate(Lines[i,j],startTrans,endTrans,Linedistance[i,j,0],Linedistance[i,j,1]);
                         }
                     }
                 }
@@ -117,16 +117,12 @@ public class LineGen : MonoBehaviour
             // 両端の座標
             Vector3 startPos = GetCenterPosition(trans1);
             Vector3 endPos = GetCenterPosition(trans2);
-            GetBoxCollideVertices(trans1.GetComponentInChildren<BoxCollider>());
             Vector3[] endVertices = GetBoxCollideVertices(trans2.GetComponentInChildren<BoxCollider>());
 
-            Vector3 diff = startPos;
-            Vector3 move,move2;
             Vector3 corner=  endVertices[3];
             Vector3 oppositeCorner = endVertices[7];
-            float distaa = Vector3.Distance(corner,oppositeCorner);
-            move = corner-diff;
-            move2= oppositeCorner-diff;
+            Vector3 move = corner-startPos;
+            Vector3 move2= oppositeCorner-startPos;
             Vector3 move3 = Vector3.Cross(move,move2).normalized*0.1f;
 
                float offset;

@@ -31,7 +31,7 @@ public class LineGen1 : MonoBehaviour
         public GraphLines(bool[,] Graph, Toggle selectedTo) {
             this.Graph = Graph;
             this.selectedTo = selectedTo;
-            this.color= ((Transform)selectedTo.transform).GetComponentInChildren<LineColor>().color;
+            this.color= selectedTo.transform.GetComponentInChildren<LineColor>().color;
             objGen_val = new ObjGen_Val();
             Visited = new bool[objGen_val.Objs.Count, objGen_val.Objs.Count];
             Lines = new GameObject[objGen_val.Objs.Count, objGen_val.Objs.Count];
@@ -259,13 +259,13 @@ public class LineGen1 : MonoBehaviour
         {
             if (loopcount == 0)
             {
-                graphLinesgroup.Add(new GraphLines((GameObject.Find("ToggleGen").GetComponent<ToggleGen>().Graphs).FirstOrDefault().GetGraph,
-                    (GameObject.FindGameObjectWithTag("SelectGraphs").GetComponent<ToggleGroup>().ActiveToggles()).FirstOrDefault())
+                graphLinesgroup.Add(new GraphLines(GameObject.Find("ToggleGen").GetComponent<ToggleGen>().Graphs.FirstOrDefault().GetGraph,
+                    GameObject.FindGameObjectWithTag("SelectGraphs").GetComponent<ToggleGroup>().ActiveToggles().FirstOrDefault())
                     );
             }
             loopcount++;
 
-            Toggle Selected_T = (GameObject.FindGameObjectWithTag("SelectGraphs").GetComponent<ToggleGroup>().ActiveToggles()).FirstOrDefault();
+            Toggle Selected_T = GameObject.FindGameObjectWithTag("SelectGraphs").GetComponent<ToggleGroup>().ActiveToggles().FirstOrDefault();
             //선택된 토글과 graph리스트의 토글 체크
             bool newT=true;
             foreach (var gL in graphLinesgroup)
