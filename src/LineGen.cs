@@ -145,7 +145,7 @@ public class LineGen : MonoBehaviour
         GameObject LineGenerator(Transform trans1,Transform trans2)
         {
             GameObject Prefab = (GameObject)Resources.Load("Line");
-            GameObject newLine = Instantiate(Prefab,new Vector3(0,0,0),Quaternion.identity);
+            GameObject newLine = Instantiate(Prefab,Vector3.zero,Quaternion.identity);
             var line = newLine.GetComponent<LineRenderer>();
             line.material.color = color;
             

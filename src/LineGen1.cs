@@ -106,7 +106,7 @@ public class LineGen1 : MonoBehaviour
 
         private GameObject LineGenerator(Transform trans1, Transform trans2)
         {
-            GameObject Line = (GameObject)Instantiate(Resources.Load("Line"), new Vector3(0f, 0f, 0f), Quaternion.identity);
+            GameObject Line = (GameObject)Instantiate(Resources.Load("Line"), Vector3.zero, Quaternion.identity);
             LineRenderer lineRenderer = Line.GetComponent<LineRenderer>();
             lineRenderer.material.color = color;
             float distance = 1;//기본값

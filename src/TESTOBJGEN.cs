@@ -44,7 +44,7 @@ public class TESTOBJGEN : MonoBehaviour
         
         foreach (GameObject atlasObject in Resources.LoadAll("BrainAtlas/AAL3v", typeof(GameObject)))
         {
-            GameObject instantiatedObject=Instantiate(atlasObject, new Vector3(0, 0, 0), Quaternion.identity);
+            GameObject instantiatedObject=Instantiate(atlasObject, Vector3.zero, Quaternion.identity);
             instantiatedObject.name = atlasObject.name;
             AtlasObjs.Add(instantiatedObject);
 

@@ -192,7 +192,7 @@ public class ToggleGen : MonoBehaviour
                 
                 Material material = toggles[i, 2].transform.GetChild(0).GetComponent<MeshRenderer>().material;
                 material.EnableKeyword("_EMISSION");
-                material.SetColor("_EmissionColor", new Color(1f, 0f, 0f));
+                material.SetColor("_EmissionColor", Color.red);
             }
             else
             {
@@ -201,7 +201,7 @@ public class ToggleGen : MonoBehaviour
                 toggles[i, 1].transform.SetParent(GameObject.FindGameObjectWithTag("Sub").transform, false);
                 Material material = toggles[i, 2].transform.GetChild(0).GetComponent<MeshRenderer>().material;
                 material.EnableKeyword("_EMISSION");
-                material.SetColor("_EmissionColor", new Color(0f, 0f, 0f));
+                material.SetColor("_EmissionColor", Color.black);
             }
                 if(GameObject.Find("ChengeView").GetComponent<Toggle>().isOn == true )
             {
