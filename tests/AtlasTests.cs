@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// jobs 3 to 5: spread, views, region list
+// spread, views, region list
 public class AtlasTests
 {
     static Transform[] Regions() => Enumerable.Range(0, 4).Select(Play.Find("AtlasBRAIN").transform.GetChild).ToArray();

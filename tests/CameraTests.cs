@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// jobs 11 to 13: camera, focusing a region, quitting
+// camera, focusing a region, quitting
 public class CameraTests
 {
     static Transform Camera() => Play.Find("Main Camera").transform;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// jobs 6 to 10: edges, lines, new graph, guide lines, dragging panels
+// edges, lines, new graph, guide lines, dragging panels
 public class GraphTests
 {
     const string PanelA = "Canvas/Contents(Clone)", PanelB = "Canvas/Contents(Clone)#2";

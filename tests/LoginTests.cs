@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// jobs 1 and 2: log in, load the models
+// log in, load the models
 public class LoginTests
 {
     static void LogIn(string password)

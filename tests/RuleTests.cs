@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// the rules the jobs rest on: the centre of a hierarchy of meshes, the corners of a box collider
+// the rules the scripts rest on: the centre of a hierarchy of meshes, the corners of a box collider
 public class RuleTests
 {
     static readonly Func<Transform, Vector3>[] Centres =

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// jobs 14 to 18, in TestScene: collider view, turn 90, load from URL, fetch a file, wheel log
+// in TestScene: collider view, turn 90, load from URL, fetch a file, wheel log
 public class TestSceneTests
 {
     static Transform View(string shape) => Play.Find("Colliders/" + shape).transform.GetChild(0);
