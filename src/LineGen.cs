@@ -308,9 +308,9 @@ public class LineGen : MonoBehaviour
                 }
             }
 
-            foreach(GraphLines newTo in graphLinesgroup)
+            foreach(GraphLines graphLines in graphLinesgroup)
             {
-                newTo.LineController();
+                graphLines.LineController();
             }
 
             List<GraphLines>[,] dist = new List<GraphLines>[objval.Objs.Count,objval.Objs.Count];
